@@ -1,0 +1,6 @@
+public enum PlayerState
+{
+    None,
+    Flying,
+    Died,
+}
