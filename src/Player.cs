@@ -147,6 +147,7 @@ public class Player : MonoBehaviour,IDamageable
         // 0.71.
         var scaleTo = Mathf.Lerp(0.5f, 1f, percent);
         scaleTween = avatar.DOScale(scaleTo, 0.25f).SetEase(ease);
+        prePercent = percent;
         // Speed grows on every change, even when shrinking; at a full fraction it gains about 0.33
         // each time.
         ascendSpeed += Mathf.InverseLerp(0.5f, 2f, percent);
