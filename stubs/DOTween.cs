@@ -29,6 +29,7 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
         private readonly Object target;
         private bool started, ended;
+        internal float Next => started ? elapsed + Time.deltaTime : 0;
 
         internal Tween(float duration, Object target = null)
         {
@@ -106,6 +107,7 @@ namespace DG.Tweening
         }
     }
 
+    /// <summary>A tween starts on the frame it is made and first moves on the next.</summary>
     internal class TweenRunner : MonoBehaviour
     {
         internal readonly List<Tween> tweens = new List<Tween>();
@@ -123,7 +125,7 @@ namespace DG.Tweening
 
         private void LateUpdate()
         {
-            tweens.ToList().Where(t => t.Goto(t.elapsed + Time.deltaTime)).ToList().ForEach(t => tweens.Remove(t));
+            tweens.ToList().Where(t => t.Goto(t.Next)).ToList().ForEach(t => tweens.Remove(t));
         }
     }
 
