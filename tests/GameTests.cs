@@ -65,7 +65,7 @@ public class GameTests
         Play("press:start");
         Assert.Equal(0.9f, Object.FindObjectOfType<Image>().color.r);
         Assert.Contains("scene: Game", Run(0.1f));
-        Assert.Equal("scene: Loading\nquit\n", Play("press:quit", "wait:1").Replace("\r", ""));
+        Assert.Equal("scene: Loading\nquit\n", Play("press:quit", "wait:1"));
     }
 
     [Fact]
@@ -98,7 +98,7 @@ t=2.90 scene=Game state=None level=1 player=(0.00,0.00) bullets=7 room=0
 sound: ting
 t=3.40 scene=Game state=None level=1 player=(0.00,0.00) bullets=7 room=0
 t=3.60 scene=Game state=Playing level=1 player=(0.00,0.20) bullets=7 room=0
-".Replace("\r", ""), shown);
+", shown);
         Assert.False(Field<GameObject>(Object.FindObjectOfType<GameSceneController>(), "canvasNoti").activeSelf);
     }
 
@@ -202,7 +202,7 @@ t=3.60 scene=Game state=Playing level=1 player=(0.00,0.20) bullets=7 room=0
         InOrder(Play("Game", "wait:5.2"), "log: Player take 1 damage!", "log: Player Died!!!", "sound: loseLevel", "state=Destroyed level=2");
         Assert.Equal(0, Hero.health);
         Assert.DoesNotContain("scene", Run(1.2f));
-        Assert.Contains("scene: Game\ntext LevelText: 2", Run(0.2f));
+        Assert.Contains("scene: Game\ntext LevelText: 2\ntext CountdownText: 3\nsound: ting", Run(0.2f));
     }
 
     [Fact]
