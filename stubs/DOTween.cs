@@ -169,11 +169,13 @@ namespace DG.Tweening
 
         private static Vector3 Lerp(Vector3 from, Vector3 to, float t) => from + (to - from) * t;
 
+        private static Vector3 LerpY(Vector3 from, float y, float t) => Lerp(from, new Vector3(from.x, y, from.z), t);
+
         public static Tween DOMove(this Transform target, Vector3 endValue, float duration) =>
             Position(target, duration, (from, t) => Lerp(from, endValue, t));
 
         public static Tween DOMoveY(this Transform target, float endValue, float duration) =>
-            Position(target, duration, (from, t) => new Vector3(from.x, from.y + (endValue - from.y) * t, from.z));
+            Position(target, duration, (from, t) => LerpY(from, endValue, t));
 
         /// <summary>Moves to the end point along numJumps arcs of the given height.</summary>
         public static Tween DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration) =>
@@ -204,6 +206,6 @@ namespace DG.Tweening
 
         public static Tween DOAnchorPosY(this RectTransform target, float endValue, float duration) =>
             To(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v,
-                (from, t) => new Vector3(from.x, from.y + (endValue - from.y) * t));
+                (from, t) => LerpY(from, endValue, t));
     }
 }
