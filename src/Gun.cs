@@ -88,7 +88,7 @@ public class Gun : MonoBehaviour
         BulletAmount -= amount;
         
         // Reaching zero starts a 3 second countdown that kills the player unless a stone is
-        // collected first.
+        // collected first or the level has ended.
         if (BulletAmount <= 0)
         {
             warringCoroutine = StartCoroutine(IEStartWarring());
@@ -115,6 +115,11 @@ public class Gun : MonoBehaviour
         }
         countdownText.gameObject.SetActive(false);
         
+        // A level already won or lost is not ended a second time.
+        if (Singleton<GameController>.Instance.GameStates == GameStates.Destroyed)
+        {
+            yield break;
+        }
         player.TriggerExplosion();
         
         yield return null;

@@ -217,6 +217,10 @@ t=3.60 scene=Game state=Playing level=1 player=(0.00,0.20) bullets=7 room=0
         Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
         Assert.DoesNotContain("scene", Run(1.3f));
         Assert.Contains("scene: Game\ntext LevelText: 2", Run(0.2f));
+        PlayerPrefs.DeleteAll();
+        var emptied = Play(new[] { "Game", "wait:3.6" }.Concat(Enumerable.Repeat("click:5,0", 7).SelectMany(c => new[] { c, "wait:0.02" })).Append("wait:3.5").ToArray());
+        Assert.DoesNotContain("loseLevel", emptied);
+        Assert.Single(emptied.Split("scene: Game")[2..]);
     }
 
     [Fact]
