@@ -170,8 +170,8 @@ t=3.60 scene=Game state=Playing level=1 player=(0.00,0.20) bullets=7 room=0
         Assert.Null(Bubble);
     }
 
-    private static string[] Shots(string last) =>
-        new[] { "Game", "wait:3.6" }.Concat(Enumerable.Range(0, 7).SelectMany(i => new[] { i < 6 ? "click:5,0" : last, "wait:0.1" })).ToArray();
+    private static string[] Shots(string last, string wait = "wait:0.1") =>
+        new[] { "Game", "wait:3.6" }.Concat(Enumerable.Range(0, 7).SelectMany(i => new[] { i < 6 ? "click:5,0" : last, wait })).ToArray();
 
     [Fact]
     public void EmptyGunCountsDownAndKillsTheHero()
@@ -218,7 +218,7 @@ t=3.60 scene=Game state=Playing level=1 player=(0.00,0.20) bullets=7 room=0
         Assert.DoesNotContain("scene", Run(1.3f));
         Assert.Contains("scene: Game\ntext LevelText: 2", Run(0.2f));
         PlayerPrefs.DeleteAll();
-        var emptied = Play(new[] { "Game", "wait:3.6" }.Concat(Enumerable.Repeat("click:5,0", 7).SelectMany(c => new[] { c, "wait:0.02" })).Append("wait:3.5").ToArray());
+        var emptied = Play(Shots("click:5,0", "wait:0.02").Append("wait:3.5").ToArray());
         Assert.DoesNotContain("loseLevel", emptied);
         Assert.Single(emptied.Split("scene: Game")[2..]);
     }
