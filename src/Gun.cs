@@ -19,7 +19,7 @@ public class Gun : MonoBehaviour
     public TextMeshProUGUI bulletAmountText;
     public TextMeshProUGUI countdownText;
     
-    private Coroutine warringCoroutine;
+    private Coroutine warningCoroutine;
     
     public void Start()
     {
@@ -72,9 +72,9 @@ public class Gun : MonoBehaviour
         // Picking up a stone while at zero cancels the pending death countdown.
         if (BulletAmount == 0)
         {
-            if (warringCoroutine != null)
+            if (warningCoroutine != null)
             {
-                StopCoroutine(warringCoroutine);
+                StopCoroutine(warningCoroutine);
             }
             countdownText.gameObject.SetActive(false);
         }
@@ -91,7 +91,7 @@ public class Gun : MonoBehaviour
         // collected first or the level has ended.
         if (BulletAmount <= 0)
         {
-            warringCoroutine = StartCoroutine(IEStartWarring());
+            warningCoroutine = StartCoroutine(IEStartWarning());
         }
         
         UpdateUI();
@@ -103,7 +103,7 @@ public class Gun : MonoBehaviour
         player.ScaleTo(BulletAmount * 1f / MaxBulletAmount);
     }
 
-    IEnumerator IEStartWarring()
+    IEnumerator IEStartWarning()
     {
         countdownText.gameObject.SetActive(true);
         var delay = new WaitForSeconds(1f);
