@@ -129,7 +129,7 @@ public class Room : MonoBehaviour
         }
     }
     
-    private void OnButtonRotateLeftClick(int rotataeOffSet)
+    private void OnButtonRotateLeftClick(int rotateOffSet)
     {
         if (Singleton<GameController>.Instance.GameStates == GameStates.Destroyed)
         {
@@ -139,7 +139,7 @@ public class Room : MonoBehaviour
         // The angle is read from eulerAngles, 0 to 360, so the target is relative to the current
         // pose.
         var angle = transform.eulerAngles.z;
-        RotateTo(angle - rotataeOffSet);
+        RotateTo(angle - rotateOffSet);
     }
     
     private void OnButtonRotateRightClick(int rotateOffSet)
