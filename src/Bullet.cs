@@ -33,7 +33,7 @@ public class Bullet : MonoBehaviour
     {
         targetPosition = target;
         isMoving = true;
-        Vector2 direction = (Vector2)(targetPosition - transform.position).normalized;
+        Vector2 direction = (targetPosition - transform.position).normalized;
         rb2D.velocity = direction * speed;
     }
 
@@ -52,7 +52,7 @@ public class Bullet : MonoBehaviour
         {
             Debug.Log("reach obstacle!");
             rb2D.velocity = Vector2.zero;
-            Vector2 direction = Vector2.Reflect((Vector2)(targetPosition - transform.position).normalized,
+            Vector2 direction = Vector2.Reflect((targetPosition - transform.position).normalized,
                 collision.contacts[0].normal);
             // The bounce ends half a unit from the contact point along the reflected direction.
             Vector2 reflectTarget = collision.contacts[0].point + (direction * 0.5f);
