@@ -98,8 +98,7 @@ public class Player : MonoBehaviour,IDamageable
     public void BounceBack(Vector2 collisionNormal)
     {
         // Movement takes the contact normal itself, away from the surface, not a mirrored path.
-        Vector2 reflectDirection = collisionNormal.normalized;
-        directionMove = reflectDirection;
+        directionMove = collisionNormal.normalized;
     }
     
     private void OnCollisionEnter2D(Collision2D collision)
